@@ -76,12 +76,33 @@ namespace HandPaint
         // 此代码在首次启动应用程序时不执行
         private void Application_Activated(object sender, ActivatedEventArgs e)
         {
+            // After tombstoning this is a new App object and Launching did not run, so the
+            // settings come back from what Application_Deactivated stored. The main page is new
+            // too, so it takes the pen settings again on its next load.
+            if (!e.IsApplicationInstancePreserved)
+            {
+                int[] s = (int[])PhoneApplicationService.Current.State["settings"];
+                pubwith = s[0];
+                pubheight = s[1];
+                pubpenw = s[2];
+                pubpenh = s[3];
+                backred = (byte)s[4];
+                backgreen = (byte)s[5];
+                backblue = (byte)s[6];
+                penred = (byte)s[7];
+                pengreen = (byte)s[8];
+                penblue = (byte)s[9];
+                penalpha = (byte)s[10];
+                newpencheck = true;
+            }
         }
 
         // 应用程序停用(将其切换到后台)时执行的代码
         // 此代码在应用程序关闭时不执行
         private void Application_Deactivated(object sender, DeactivatedEventArgs e)
         {
+            PhoneApplicationService.Current.State["settings"] = new int[] { pubwith, pubheight, pubpenw, pubpenh,
+                backred, backgreen, backblue, penred, pengreen, penblue, penalpha };
         }
 
         // 应用程序关闭(例如，用户点击“后退”)时执行的代码

@@ -170,6 +170,7 @@ namespace HandPaint
                         // photo's real pixel size.
                         WriteableBitmap bi = new WriteableBitmap(0, 0);
                         bi.SetSource(ex.ChosenPhoto);
+                        ex.ChosenPhoto.Close();
                         bwith=bi.PixelWidth;
                         bheight=bi.PixelHeight;
                         
@@ -248,8 +249,15 @@ namespace HandPaint
                 targetStream.Close();
                 targetStream = isStore.OpenFile(tempJPEG, FileMode.Open, FileAccess.Read);
                 MediaLibrary library = new MediaLibrary();
-                library.SavePicture("Hand.jpg", targetStream);
-                targetStream.Close();
+                try
+                {
+                    library.SavePicture("Hand.jpg", targetStream);
+                }
+                finally
+                {
+                    targetStream.Close();
+                    isStore.Dispose();
+                }
                 MessageBox.Show(AppResource.String14);
            }
         }
