@@ -68,8 +68,8 @@ namespace HandPaint
             pubpenw = pubpenh = 5;
             // The background starts white. The pen colour fields keep their default of 0, so with
             // alpha 255 the pen starts opaque black.
-            backred = backgreen = backblue = (byte)255;
-            penalpha = (byte)255;
+            backred = backgreen = backblue = 255;
+            penalpha = 255;
         }
 
         // 应用程序激活(将其切换到前台)时执行的代码

@@ -35,7 +35,7 @@ namespace HandPaint
             textBox1.Text = b.pubwith.ToString();
             textBox2.Text = b.pubheight.ToString();
             // The background preview is always fully opaque.
-            rect1.Fill = new SolidColorBrush(Color.FromArgb((byte)255, b.backred, b.backgreen, b.backblue));
+            rect1.Fill = new SolidColorBrush(Color.FromArgb(255, b.backred, b.backgreen, b.backblue));
             setborder(b.pubwith,b.pubheight);
         }
         private void textBox1_LostFocus(object sender, RoutedEventArgs e)
@@ -105,9 +105,9 @@ namespace HandPaint
             // (180, 492).
             int left = (int)(biaod * inwith);
             int top = (int)(biaod * inheight);
-            double L = ((double)(480 - left) / (double)2);
+            double L = (480 - left) / 2d;
             // 492 is the top of the preview area, the same as rect1's position in the XAML.
-            double T = ((double)(200 - top) / (double)2 + 492);
+            double T = (200 - top) / 2d + 492;
             rect1.Width = left;
             rect1.Height = top;
             rect1.SetValue(Canvas.LeftProperty, L);
