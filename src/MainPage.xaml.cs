@@ -129,11 +129,7 @@ namespace HandPaint
                 penw = app.pubpenw;
                 penh = app.pubpenh;
 
-                byte alcol=app.penalpha;
-                byte redcol=app.penred;
-                byte greencol=app.pengreen;
-                byte bluecol = app.penblue;
-                pencol = Color.FromArgb(alcol, redcol, greencol, bluecol);
+                pencol = Color.FromArgb(app.penalpha, app.penred, app.pengreen, app.penblue);
                 app.newpencheck = false;
             }
         }

@@ -41,8 +41,7 @@ namespace HandPaint
         private void textBox1_LostFocus(object sender, RoutedEventArgs e)
         {
             int newwith;
-            bool plc = int.TryParse(textBox1.Text,out newwith);
-            if (plc)
+            if (int.TryParse(textBox1.Text,out newwith))
             {
                 // Clamp to 1..4000 so setborder always divides by a positive size.
                 if (newwith <= 0)
@@ -56,8 +55,7 @@ namespace HandPaint
                 kariwith = newwith;
                 // The preview uses the height exactly as its box reads now. int.Parse throws if
                 // that box does not hold a whole number.
-                int kariheight = int.Parse(textBox2.Text);
-                setborder(kariwith, kariheight);
+                setborder(kariwith, int.Parse(textBox2.Text));
             }
             // If parsing failed, the box reverts to the last accepted width.
             textBox1.Text = kariwith.ToString();
@@ -66,8 +64,7 @@ namespace HandPaint
         private void textBox2_LostFocus(object sender, RoutedEventArgs e)
         {
             int newheight;
-            bool plc = int.TryParse(textBox2.Text,out newheight);
-            if (plc)
+            if (int.TryParse(textBox2.Text,out newheight))
             {
                 if (newheight <= 0)
                 {
@@ -78,8 +75,7 @@ namespace HandPaint
                     newheight = 4000;
                 }
                 kariheight = newheight;
-                int kariwith = int.Parse(textBox1.Text);
-                setborder(kariwith, kariheight);
+                setborder(int.Parse(textBox1.Text), kariheight);
             }
             textBox2.Text = kariheight.ToString();
         }

@@ -135,8 +135,7 @@ namespace HandPaint
         private void textBox3_LostFocus(object sender, RoutedEventArgs e)
         {
             int newwith;
-            bool plc = int.TryParse(textBox3.Text, out newwith);
-            if (plc)
+            if (int.TryParse(textBox3.Text, out newwith))
             {
                 // Clamp to 1..100, the height of the preview band.
                 if (newwith <= 0)
@@ -150,8 +149,7 @@ namespace HandPaint
                 kpwith = newwith;
                 // The preview uses the height exactly as its box reads now. int.Parse throws if
                 // that box does not hold a whole number.
-                int kpheight = int.Parse(textBox4.Text);
-                setpenwh(kpwith, kpheight);
+                setpenwh(kpwith, int.Parse(textBox4.Text));
             }
             // If parsing failed, the box reverts to the last accepted width.
             textBox3.Text = kpwith.ToString();
@@ -160,8 +158,7 @@ namespace HandPaint
         private void textBox4_LostFocus(object sender, RoutedEventArgs e)
         {
             int newheight;
-            bool plc = int.TryParse(textBox4.Text, out newheight);
-            if (plc)
+            if (int.TryParse(textBox4.Text, out newheight))
             {
                 if (newheight <= 0)
                 {
@@ -172,8 +169,7 @@ namespace HandPaint
                     newheight = 100;
                 }
                 kpheight = newheight;
-                int kpwith = int.Parse(textBox3.Text);
-                setpenwh(kpwith, kpheight);
+                setpenwh(int.Parse(textBox3.Text), kpheight);
             }
             textBox4.Text = kpheight.ToString();
         }
