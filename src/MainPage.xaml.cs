@@ -65,26 +65,26 @@ namespace HandPaint
             if (!app.kidoucheck)
             {
                 ApplicationBar.Buttons.Clear();
-                ApplicationBarIconButton button6 = new ApplicationBarIconButton();
-                button6.IconUri = new Uri("/icons/appbar.new.rest.png", UriKind.Relative);
-                button6.Text = AppResource.String2;
-                button6.Click += new EventHandler(ApplicationBarIconButton_Click);
-                ApplicationBarIconButton button1 = new ApplicationBarIconButton();
-                button1.IconUri = new Uri("/icons/appbar.edit.rest.png", UriKind.Relative);
-                button1.Text = AppResource.String3;
-                button1.Click += new EventHandler(ApplicationBarIconButton_Click_1);
-                ApplicationBarIconButton button2 = new ApplicationBarIconButton();
-                button2.IconUri = new Uri("/icons/appbar.folder.rest.png", UriKind.Relative);
-                button2.Text = AppResource.String10;
-                button2.Click += new EventHandler(ApplicationBarIconButton_Click_2);
-                ApplicationBarIconButton button3 = new ApplicationBarIconButton();
-                button3.IconUri = new Uri("/icons/appbar.save.rest.png", UriKind.Relative);
-                button3.Text = AppResource.String11;
-                button3.Click += new EventHandler(ApplicationBarIconButton_Click_3);
-                ApplicationBar.Buttons.Add(button6);
-                ApplicationBar.Buttons.Add(button2);
-                ApplicationBar.Buttons.Add(button3);
-                ApplicationBar.Buttons.Add(button1);
+                ApplicationBarIconButton newButton = new ApplicationBarIconButton();
+                newButton.IconUri = new Uri("/icons/appbar.new.rest.png", UriKind.Relative);
+                newButton.Text = AppResource.String2;
+                newButton.Click += new EventHandler(ApplicationBarIconButton_Click);
+                ApplicationBarIconButton penButton = new ApplicationBarIconButton();
+                penButton.IconUri = new Uri("/icons/appbar.edit.rest.png", UriKind.Relative);
+                penButton.Text = AppResource.String3;
+                penButton.Click += new EventHandler(ApplicationBarIconButton_Click_1);
+                ApplicationBarIconButton openButton = new ApplicationBarIconButton();
+                openButton.IconUri = new Uri("/icons/appbar.folder.rest.png", UriKind.Relative);
+                openButton.Text = AppResource.String10;
+                openButton.Click += new EventHandler(ApplicationBarIconButton_Click_2);
+                ApplicationBarIconButton saveButton = new ApplicationBarIconButton();
+                saveButton.IconUri = new Uri("/icons/appbar.save.rest.png", UriKind.Relative);
+                saveButton.Text = AppResource.String11;
+                saveButton.Click += new EventHandler(ApplicationBarIconButton_Click_3);
+                ApplicationBar.Buttons.Add(newButton);
+                ApplicationBar.Buttons.Add(openButton);
+                ApplicationBar.Buttons.Add(saveButton);
+                ApplicationBar.Buttons.Add(penButton);
                 app.kidoucheck = true;
             }
 
@@ -282,10 +282,10 @@ namespace HandPaint
         private void GestureListener_DragStarted(object sender,DragStartedGestureEventArgs e)
         {
             Point start = e.GetPosition(this.inkPresenter1);
-            double i = start.Y;
+            double y = start.Y;
             // A drag only counts when it starts inside the 594-pixel-high drawing band. Drags
             // outside it neither pan nor draw.
-            if (i >= 0 && i <= 594)
+            if (y >= 0 && y <= 594)
             {
                 movecheck = true;
                 if (drawcheck)
@@ -315,7 +315,7 @@ namespace HandPaint
                     bairitu = bwith / stpw / this.transform.ScaleX;
 
                     penposix = e.GetPosition(this.inkPresenter1).X;
-                    penposiy = i;
+                    penposiy = y;
                     // The stored points are in bitmap pixels. The live preview points below stay
                     // in screen pixels.
                     StylusPoint newPoint = new StylusPoint(penposix * bairitu, penposiy * bairitu);
@@ -342,24 +342,24 @@ namespace HandPaint
                     double y = transform.TranslateY + e.VerticalChange;
                     transform.TranslateX = x;
                     transform.TranslateY = y;
-                    double i = transform.ScaleX;
+                    double scale = transform.ScaleX;
                     // The four checks clamp the pan so the scaled image always covers its own
                     // unscaled box. The image centre is at 240, 327 on screen.
-                    if ((240 - i * stpw / 2 + x) > stpx)
+                    if ((240 - scale * stpw / 2 + x) > stpx)
                     {
-                        transform.TranslateX = stpx - 240 + (i * stpw / 2);
+                        transform.TranslateX = stpx - 240 + (scale * stpw / 2);
                     }
-                    if ((240 + i * stpw / 2 + x) < (stpx + stpw))
+                    if ((240 + scale * stpw / 2 + x) < (stpx + stpw))
                     {
-                        transform.TranslateX = stpw + stpx - ((stpw * i) / 2) - 240;
+                        transform.TranslateX = stpw + stpx - ((stpw * scale) / 2) - 240;
                     }
-                    if ((327 - i * stph / 2 + y) > stpy)
+                    if ((327 - scale * stph / 2 + y) > stpy)
                     {
-                        transform.TranslateY = stpy - 327 + (i * stph / 2);
+                        transform.TranslateY = stpy - 327 + (scale * stph / 2);
                     }
-                    if ((327 + i * stph / 2 + y) < (stpy + stph))
+                    if ((327 + scale * stph / 2 + y) < (stpy + stph))
                     {
-                        transform.TranslateY = stph + stpy - ((stph * i) / 2) - 327;
+                        transform.TranslateY = stph + stpy - ((stph * scale) / 2) - 327;
                     }
                 }
                 else
@@ -423,13 +423,13 @@ namespace HandPaint
                     _stroke.DrawingAttributes.Height = penh*bairitu;
                     ik.Strokes.Add(_stroke);
 
-                    double i = this.transform.ScaleX;
+                    double scale = this.transform.ScaleX;
                     // This offset undoes the current pan and zoom so the stroke lands on the same
                     // bitmap pixels it was drawn over on screen.
                     wbmp.Render(ik, new TranslateTransform
                     {
-                        X = (stpw*i/2 - 240 - this.transform.TranslateX) * bairitu,
-                        Y = (stph*i/2  - 297- this.transform.TranslateY) * bairitu
+                        X = (stpw*scale/2 - 240 - this.transform.TranslateX) * bairitu,
+                        Y = (stph*scale/2  - 297- this.transform.TranslateY) * bairitu
                     });
                     wbmp.Invalidate();
                     image1.Source =
@@ -553,7 +553,7 @@ namespace HandPaint
 
                 /// <summary>
                 /// The bitmap is fitted inside the 480 by 594 area while keeping its aspect ratio.
-                /// For example, a 960 by 600 photo gives psen = 0.5, which shows it at 480 by 300
+                /// For example, a 960 by 600 photo gives scale = 0.5, which shows it at 480 by 300
                 /// with a top of 147 + 30 = 177.
                 /// </summary>
                 private void setimage()
@@ -561,17 +561,17 @@ namespace HandPaint
 
                     //画像の大きさ調整
 
-                    double psen;
+                    double scale;
                     if (( 480.0 / bwith) > (594.0 / bheight))
                     {
-                        psen = 594.0 / bheight;
+                        scale = 594.0 / bheight;
                     }
                     else
                     {
-                        psen = 480.0 / bwith;
+                        scale = 480.0 / bwith;
                     }
-                       stpw = psen*bwith;
-                        stph = psen*bheight;
+                       stpw = scale*bwith;
+                        stph = scale*bheight;
                     //描画画像表示位置の調整
                     stpx = (480 - stpw) / 2;
                      // The 30-pixel offset moves the area down on the Canvas.

@@ -86,28 +86,28 @@ namespace HandPaint
         /// </summary>
         private void setborder(int inwith,int inheight)
         {
-            double biaod;
+            double scale;
             // Scale by the smaller ratio so the whole canvas fits the 480x200 preview area and
             // keeps its aspect ratio.
             if (((double)480/inwith)>((double)200/inheight))
             {
-                biaod = (double)200 / inheight;
+                scale = (double)200 / inheight;
             }
             else
             {
-                biaod = (double)480 / inwith;
+                scale = (double)480 / inwith;
             }
-            // For 480x800, biaod = min(1, 0.25) = 0.25. That gives a 120x200 rectangle placed at
+            // For 480x800, scale = min(1, 0.25) = 0.25. That gives a 120x200 rectangle placed at
             // (180, 492).
-            int left = (int)(biaod * inwith);
-            int top = (int)(biaod * inheight);
-            double L = (480 - left) / 2d;
+            int width = (int)(scale * inwith);
+            int height = (int)(scale * inheight);
+            double left = (480 - width) / 2d;
             // 492 is the top of the preview area, the same as rect1's position in the XAML.
-            double T = (200 - top) / 2d + 492;
-            rect1.Width = left;
-            rect1.Height = top;
-            rect1.SetValue(Canvas.LeftProperty, L);
-            rect1.SetValue(Canvas.TopProperty, T);
+            double top = (200 - height) / 2d + 492;
+            rect1.Width = width;
+            rect1.Height = height;
+            rect1.SetValue(Canvas.LeftProperty, left);
+            rect1.SetValue(Canvas.TopProperty, top);
         }
 
         //红色
